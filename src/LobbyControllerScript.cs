@@ -13,6 +13,9 @@ public class LobbyControllerScript : MonoBehaviour
 	public string Slot2_AssetBundleName;
 	public string Slot2_SceneName;
 
+	public bool m_CanShowStartAppAds;
+	public LoginManager m_LoginManager;
+
 	/// <summary>
 	/// Slot buttons reset the tournament flag so the loaded game runs in normal mode; the loader
 	/// scene reads the store and names from UserManager.

@@ -19,7 +19,7 @@ public class MenuControllerScript : MonoBehaviour
 {
 	public bool ShowDebugPanel;
 
-    public CLobby LobbyController;
+    public LobbyControllerScript LobbyController;
 
 	public Button SlotsButton;
 	public Button LeaderboardButton;
