@@ -152,11 +152,11 @@ public class UserManager : MonoBehaviour {
 				string BundleID = Application.bundleIdentifier;
 				GSData GSFullProperty = PropertyResponse.Property;
 				GSData GSGeneralProperty = GSFullProperty.ContainsKey(BundleID)? GSFullProperty.GetGSData(BundleID):GSFullProperty.GetGSData("Default");
+				
 				RequiredMinVersion = GSGeneralProperty.GetString("RequiredMinVersion");
 				RecommendedMinVersion = GSGeneralProperty.GetString("RecommendedMinVersion");
 				UpdateRequiredText = GSGeneralProperty.GetString("UpdateRequiredText");
 				UpdateRecommendedText = GSGeneralProperty.GetString("UpdateRecommendedText");
-
 
 				m_UserID = response.UserId;
 				m_UserName = response.DisplayName;

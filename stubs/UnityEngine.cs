@@ -177,7 +177,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0f;
     }
 
     public class Camera : Behaviour { public float aspect = 16f / 9f; }
@@ -199,8 +198,7 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
-        public static Sprite Create(Texture2D _Texture, Rect _Rect, Vector2 _Pivot, float _PixelsPerUnit) => new Sprite { texture = _Texture };
+        public static Sprite Create(Texture2D _Texture, Rect _Rect, Vector2 _Pivot, float _PixelsPerUnit) => new Sprite();
     }
 
     public struct Rect
