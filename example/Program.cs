@@ -34,8 +34,8 @@ public static class Program
             {
                 case "show": Show(); continue;
                 case "call" when Words.Length >= 3: Call(Find(Words[1]), Words[2], Words.Skip(3).ToArray()); break;
-                case "toggle" when Words.Length == 3: Find(Words[1])?.GetComponent<Toggle>().isOn = Words[2] == "on"; break;
-                case "wait" when Words.Length == 2: Engine.Wait(float.Parse(Words[1], CultureInfo.InvariantCulture)); continue;
+                case "toggle" when Words.Length == 3 && Find(Words[1])?.GetComponent<Toggle>() is Toggle Switch: Switch.isOn = Words[2] == "on"; break;
+                case "wait" when Words.Length == 2 && float.TryParse(Words[1], CultureInfo.InvariantCulture, out float Seconds): Engine.Wait(Seconds); continue;
                 case "load" when Words.Length == 2: SceneManager.LoadScene(Words[1]); break;
                 case "quit": return;
                 default: Console.WriteLine("commands: show | call <id|ComponentType> <Method> [args] | toggle <id> on|off | wait <seconds> | load <scene> | quit"); continue;
@@ -82,9 +82,8 @@ public static class Program
                 MethodInfo Method = Script.GetType().GetMethods().FirstOrDefault(m => m.Name == _Method && m.GetParameters().Length == _Args.Length);
                 if (Method == null)
                     continue;
-                object[] Values = Method.GetParameters().Select((p, i) => Convert.ChangeType(_Args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
-                try { Method.Invoke(Script, Values); }
-                catch (TargetInvocationException Error) { Console.Error.WriteLine(Error.InnerException); }
+                try { Method.Invoke(Script, Method.GetParameters().Select((p, i) => Convert.ChangeType(_Args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray()); }
+                catch (Exception Error) { Console.Error.WriteLine((Error as TargetInvocationException)?.InnerException ?? Error); }
                 return;
             }
         if (_Object != null)
