@@ -83,8 +83,7 @@ public static class Scenes
                     Fill(Added, _Parent);
                 Value = Added;
             }
-            if (Field.GetValue(_Script) == null)
-                Field.SetValue(_Script, Value);
+            Field.SetValue(_Script, Value);
         }
     }
 

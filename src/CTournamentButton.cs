@@ -11,17 +11,10 @@ public class CTournamentButton : MonoBehaviour
     public Button PlayButton;
     // -------------------------------------------------------------------- //
     private MenuControllerScript m_MenuController;
-    private string m_ID;
+    private CCurrentTournamentData m_Match;
     private string m_Type;
     private int m_Bet;
     private bool m_Active;
-    private int m_SpinCount;
-    private float m_TimeLeft;
-    private int m_Score;
-    private int m_WinSum;
-    private bool m_BonusActive;
-    private int m_BonusType;
-    private int m_BonusSpinCount;
     private int m_EntryCost;
     private int m_Credits;
     private string m_Name;
@@ -32,17 +25,10 @@ public class CTournamentButton : MonoBehaviour
         bool _BonusActive, int _BonusType, int _BonusSpinCount, int _EntryCost, int _Credits, string _Name, string _Description, int _PrizePool, int _OffsetY, Transform _Parent)
     {
         m_MenuController    = _MenuController;
-        m_ID                = _ID;
+        m_Match             = new CCurrentTournamentData(_ID, _SpinCount, _TimeLeft, _Score, _WinSum, _BonusActive, _BonusType, _BonusSpinCount);
         m_Type              = _Type;
         m_Bet               = _Bet;
         m_Active            = _Active;
-        m_SpinCount         = _SpinCount;
-        m_TimeLeft          = _TimeLeft;
-        m_Score             = _Score;
-        m_WinSum            = _WinSum;
-        m_BonusActive       = _BonusActive;
-        m_BonusType         = _BonusType;
-        m_BonusSpinCount    = _BonusSpinCount;
         m_EntryCost         = _EntryCost;
         m_Credits           = _Credits;
         m_Name              = _Name;
@@ -62,7 +48,7 @@ public class CTournamentButton : MonoBehaviour
         UserManager.Instance.SetCurrentTournamentType(m_Type);
         UserManager.Instance.SetCurrentTournamentEntryCost(m_EntryCost);
         UserManager.Instance.SetCurrentTournamentBet(m_Bet);
-        UserManager.Instance.SetCurrentTournament(new CCurrentTournamentData(m_ID, m_SpinCount, m_TimeLeft, m_Score, m_WinSum, m_BonusActive, m_BonusType, m_BonusSpinCount));
+        UserManager.Instance.SetCurrentTournament(m_Match);
 
         // A running match (ID set) is replayed without paying again.
         if (m_MenuController == null)
@@ -71,7 +57,7 @@ public class CTournamentButton : MonoBehaviour
         }
         else
         {
-            m_MenuController.RunSlotInTournament(m_ID != null);
+            m_MenuController.RunSlotInTournament(m_Match.m_ID != null);
         }
     }
     // -------------------------------------------------------------------- //

@@ -110,7 +110,7 @@ namespace GameSparks.Api.Requests
 
         protected TRequest Set(string _Key, JsonNode _Value)
         {
-            m_Attributes[_Key] = JsonNode.Parse(_Value.ToJsonString());
+            m_Attributes[_Key] = _Value;
             return (TRequest)this;
         }
 
@@ -238,7 +238,8 @@ namespace GameSparks.Api.Requests
             List<LeaderboardData> Ranked = LeaderboardDataRequest.Ranked(m_Attributes["shortCode"].ToString());
             int Mine = Ranked.FindIndex(e => e.UserId == GSServer.Player["UserId"]?.ToString());
             int Count = m_Attributes["entryCount"].Deserialize<int>();
-            _Response.Data = Mine < 0 ? new List<LeaderboardData>() : Ranked.Skip(Math.Max(0, Mine - Count)).Take(Mine - Math.Max(0, Mine - Count) + Count + 1).ToList();
+            int First = Math.Max(0, Mine - Count);
+            _Response.Data = Mine < 0 ? new List<LeaderboardData>() : Ranked.Skip(First).Take(Mine + Count + 1 - First).ToList();
             return null;
         }
     }

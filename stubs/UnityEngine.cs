@@ -271,8 +271,9 @@ namespace UnityEngine
         public static void SetString(string _Key, string _Value) => Values()[_Key] = _Value;
         public static void Save()
         {
+            string Json = JsonSerializer.Serialize(Values());
             Directory.CreateDirectory(Application.persistentDataPath);
-            File.WriteAllText(s_Path ?? System.IO.Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), JsonSerializer.Serialize(Values()));
+            File.WriteAllText(s_Path, Json);
         }
     }
 
