@@ -10,7 +10,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 {
     public static class ObscuredPrefs
     {
-        public static string CryptoKey = "e806f6";
+        public static string CryptoKey = "SlotLobbyPrefs";
 
         static byte[] Xor(byte[] _Data)
         {
