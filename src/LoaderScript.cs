@@ -57,7 +57,7 @@ public class LoaderScript : MonoBehaviour
 			yield return new WaitForSeconds(3f);
 			SceneManager.LoadScene("Lobby");
 			}
-		else
+		else if (!UserManager.Instance.FailedLoadedAssets)
 			{
 			StopUpdate = true;
 			// The loaded slot scene stays because it was loaded additively; only this loader's UI

@@ -160,12 +160,13 @@ public class MenuControllerScript : MonoBehaviour
 
         PanelMessage.gameObject.SetActive(false);
 
-        ZalsaNia.Ads.Instance.Rewards.StartRewardDetection((double Value)=> 
-            {
-            AudioSource.PlayClipAtPoint(SoundMoney, transform.position);
+        if (ZalsaNia.Ads.Instance != null)
+            ZalsaNia.Ads.Instance.Rewards.StartRewardDetection((double Value)=> 
+                {
+                AudioSource.PlayClipAtPoint(SoundMoney, transform.position);
 
-            AddCredits((int) Value, true, true);
-            });
+                AddCredits((int) Value, true, true);
+                });
 
         UpdateController.CheckVersion();
 		}
@@ -227,7 +228,7 @@ public class MenuControllerScript : MonoBehaviour
     	TournamentsHistoryRootObject.gameObject.SetActive(IndexPanel == 2 && FB.IsLoggedIn);
 		TournamentSelectRootObject.gameObject.SetActive(IndexPanel == 3 && FB.IsLoggedIn);
         NeedLoginFacebookRootObject.gameObject.SetActive((IndexPanel == 2 || IndexPanel == 3) && !FB.IsLoggedIn && UserManager.Instance.InternetExists);
-        NeedInternelConnectionPanel.gameObject.SetActive((IndexPanel == 1 || IndexPanel == 2 || IndexPanel == 3) && !FB.IsLoggedIn && !UserManager.Instance.InternetExists);
+        NeedInternelConnectionPanel.gameObject.SetActive((IndexPanel == 1 || ((IndexPanel == 2 || IndexPanel == 3) && !FB.IsLoggedIn)) && !UserManager.Instance.InternetExists);
 		DebugRootObject.gameObject.SetActive(IndexPanel == 100);
         FavoritesgRootObject.gameObject.SetActive(IndexPanel == 4);
 
@@ -417,8 +418,6 @@ public class MenuControllerScript : MonoBehaviour
     	{
         if (SlotsController.AssetBundleStore != string.Empty && SelectedSlotInfo != null)
             {
-			LobbyController.m_CanShowStartAppAds = false;
-
             int Credits = ObscuredPrefs.GetInt("Credits");
 
             // Replays skip both the cost check and the deduction; the balance is clamped at zero
@@ -428,6 +427,8 @@ public class MenuControllerScript : MonoBehaviour
                 ShowPanelMessage();
                 return;
                 }
+
+			LobbyController.m_CanShowStartAppAds = false;
 
             if (!IsReplay)
                 {
@@ -470,14 +471,16 @@ public class MenuControllerScript : MonoBehaviour
                 {
                 // The unlock runs in the server save callback; credits are deducted there whatever
                 // IsSuccesSave holds.
-                SlotsController.SaveStoreListToServer(SelectedSlotInfo.PackName, (bool IsSuccesSave)=>
+                // The slot and its icon are kept from the press, as the selection may change
+                // before the save answers.
+                SlotStoreFileRec SlotInfo = SelectedSlotInfo;
+                PreviewImageScript PreviewImage = SelectedPreviewImage;
+                SlotsController.SaveStoreListToServer(SlotInfo.PackName, (bool IsSuccesSave)=>
                 	{
-                	SelectedSlotInfo.IsOpenedSlot = true;
+                	SlotInfo.IsOpenedSlot = true;
     			
-    				AddCredits(-SelectedSlotInfo.OpenSlotCredits, true, true);
-    				// SelectedPreviewImage is null when the selection was set with no preview
-    				// image, so this call needs one.
-    				SelectedPreviewImage.SetVisibleControls();
+    				AddCredits(-SlotInfo.OpenSlotCredits, true, true);
+    				PreviewImage.SetVisibleControls();
                 
                 	AudioSource.PlayClipAtPoint(SoundMoney, transform.position);
                 

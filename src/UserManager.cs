@@ -161,7 +161,7 @@ public class UserManager : MonoBehaviour {
 				m_UserID = response.UserId;
 				m_UserName = response.DisplayName;
 				if(FB.IsLoggedIn){
-					m_UserFBId = response.ExternalIds.GetString("FB").ToString();
+					m_UserFBId = response.ExternalIds.GetString("FB");
 				}
 				else{
 					m_UserFBId = null;
@@ -492,7 +492,9 @@ public class UserManager : MonoBehaviour {
 		Texture2D tempPic = new Texture2D(25, 25);
 		www.LoadImageIntoTexture(tempPic);
 		Sprite Avatar = Sprite.Create(tempPic, new Rect(0, 0, tempPic.width, tempPic.height), new Vector2(.5f, .5f), 100);
-		m_CasheAvatars[_FBId] = Avatar;
+		if(string.IsNullOrEmpty(www.error)){
+			m_CasheAvatars[_FBId] = Avatar;
+		}
 		_Callback.Invoke(Avatar);
 	}
 	void SetDebugText(string _Text){
@@ -504,7 +506,7 @@ public class UserManager : MonoBehaviour {
 	}
 
 	public string FormatCredits(int Value){
-		return Value.ToString("#,#");
+		return Value.ToString("#,0");
 	}
     public string GetHtmlFromUri(string resource)
     {

@@ -147,6 +147,11 @@ public class LobbyTests : GameTest
         Do(Menu.TournamentsHistoryButtonPressed);
         Assert.True(Shown(Menu.TournamentsHistoryRootObject));
         Assert.False(Shown(Menu.NeedLoginFacebookRootObject));
+
+        Internet.Offline();
+        Load("Lobby");
+        Do(Menu.LeaderboardButtonPressed);
+        Assert.True(Shown(Menu.NeedInternelConnectionPanel));
     }
 
     [Fact]

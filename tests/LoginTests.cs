@@ -65,6 +65,12 @@ public class LoginTests : GameTest
         FB.LogOut();
         Load("Loading");
         Assert.True(User.IsFBLoggedIn());
+
+        Server["Player"].AsObject().Remove("ExternalIds");
+        WriteServer();
+        Load("Loading");
+        Assert.Equal("Lobby", Scene);
+        Assert.Null(User.GetFBId());
     }
 
     [Fact]
