@@ -235,9 +235,9 @@ public class CTournamentsMenu : MonoBehaviour
                     GSData EntryCost    = m_EntryCosts[_JIndex];
 
                     string ID           = null;
-                    int CostEE          = EntryCost.GetInt("Cost").Value;
-                    int CostEP          = EntryCost.GetInt("Bet").Value;
-                    bool Active2        = EntryCost.GetBoolean("Active").Value;
+                    int Cost            = EntryCost.GetInt("Cost").Value;
+                    int Bet             = EntryCost.GetInt("Bet").Value;
+                    bool CostActive     = EntryCost.GetBoolean("Active").Value;
                     // Default spin count for a cost with no running match; a matching match
                     // replaces it.
                     int SpinCount       = UserManager.Instance.GetTournamentSpunCount();
@@ -253,7 +253,7 @@ public class CTournamentsMenu : MonoBehaviour
                     // ID null and the defaults.
                     foreach (GSData MatchData in MatchesData)
                     {
-                        if (MatchData.GetInt("EntryCost").Value == CostEE)
+                        if (MatchData.GetInt("EntryCost").Value == Cost)
                         {
                             ID              = MatchData.GetString("ID");
                             SpinCount       = MatchData.GetInt("SpinCount").Value;
@@ -274,8 +274,8 @@ public class CTournamentsMenu : MonoBehaviour
                         null,
                         ID,
                         Type,
-                        CostEP,
-                        Active2,
+                        Bet,
+                        CostActive,
                         SpinCount,
                         TimeLeft,
                         Score,
@@ -283,11 +283,11 @@ public class CTournamentsMenu : MonoBehaviour
                         BonusActive,
                         BonusType,
                         BonusSpinCount,
-                        CostEE,
+                        Cost,
                         m_Credits,
                         Name,
                         Description,
-                        (CostEE * PlayersCount),
+                        (Cost * PlayersCount),
                         TournamentButtonOffsetY * _JIndex,
                         TournamentPages[_Index]);
                 }

@@ -44,7 +44,7 @@ public class TournamentControllerScript : MonoBehaviour
                 for (int _JIndex = 0; _JIndex < EntryCosts.Count; ++_JIndex)
                 {
                     GSData EntryCost    = EntryCosts[_JIndex];
-                    int CostEE          = EntryCost.GetInt("Cost").Value;
+                    int Cost            = EntryCost.GetInt("Cost").Value;
 
                     CTournamentButton Panel = Instantiate(TournamentPlayPlankBase);
 
@@ -61,11 +61,11 @@ public class TournamentControllerScript : MonoBehaviour
                         false,
                         -1,
                         0,
-                        CostEE,
+                        Cost,
                         Credits,
                         TournamentData.GetString("Name"),
                         TournamentData.GetString("Description"),
-                        (CostEE * PlayersCount),
+                        (Cost * PlayersCount),
                         TournamentButtonOffsetY * _JIndex,
                         TournamentPage);
                 }
