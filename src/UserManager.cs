@@ -144,7 +144,6 @@ public class UserManager : MonoBehaviour {
                 return;
 			}
 			new GetPropertyRequest().SetPropertyShortCode("Slot").Send((PropertyResponse) => {
-                bool LockTrue = true;
 				if(PropertyResponse.HasErrors){
                     _Callback.Invoke(false);
                     return;
@@ -192,7 +191,7 @@ public class UserManager : MonoBehaviour {
                         NewCredits = States.GetInt("Credits").Value;
                         NewBetIndex = 0;
                         NewWinSum = States.GetInt("WinSum").Value;
-                        if (States.GetBoolean("IsLock") == LockTrue)
+                        if (States.GetBoolean("IsLock") == true)
                         {
                             NewCredits = 0;
                             UserIsLock = true;
