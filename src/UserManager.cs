@@ -283,8 +283,8 @@ public class UserManager : MonoBehaviour {
 					continue;
 				}
 				long TMMatchTime = TimeOnServer - TMMatchDate;
-				long IsPlaying = TournamentTime + TournamentConnectTime;
-				if(TMMatchTime < IsPlaying){ //hasn't played
+				long PlayingTime = TournamentTime + TournamentConnectTime;
+				if(TMMatchTime < PlayingTime){ //hasn't played
 					continue;
 				}
 				NotificationCount++;
