@@ -57,7 +57,7 @@ public class LeaderboardScript : MonoBehaviour
 
         // Old rows are removed before the request, so the list is empty while it loads or after an
         // error.
-        ClearTournamentContent();
+        ClearLeaderboardContent();
 
         // --------------------------------------------------------------------  //
         new GameSparks.Api.Requests.LeaderboardDataRequest()
@@ -181,7 +181,7 @@ public class LeaderboardScript : MonoBehaviour
         // --------------------------------------------------------------------  //
     }
 
-    private void ClearTournamentContent()
+    private void ClearLeaderboardContent()
     {
         // Очищаем старый контент
         int ChildrenCount = LeaderboardScrollRect.content.transform.childCount;
