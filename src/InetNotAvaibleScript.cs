@@ -3,11 +3,6 @@ using UnityEngine.SceneManagement;
 
 public class InetNotAvaibleScript : MonoBehaviour
 {
-    public InetNotAvaibleScript()
-    {
-
-    }
-
     public void ButtonTryAgainPressed()
     {
         // Retry just reloads the lobby.
